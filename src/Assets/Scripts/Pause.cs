@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class Pause : MonoBehaviour
+{
+    public GameObject _continue;
+    public GameObject _restart;
+    public GameObject _exit;
+
+
+}
