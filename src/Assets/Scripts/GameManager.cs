@@ -142,6 +142,7 @@ public class GameManager : MonoBehaviour
         fsfirsttime = false;
         AIManager demone = FindObjectOfType<AIManager>();
         demone.points = firstStep;
+        demone.index = 0;
         float oldvar = demone.time;
         demone.time = 1f;
         yield return new WaitForSeconds(1.5f);
@@ -154,6 +155,7 @@ public class GameManager : MonoBehaviour
     {
         AIManager demone = FindObjectOfType<AIManager>();
         demone.points = secondStep;
+        demone.index = 0;
         secondStepBool = true;
     }
 

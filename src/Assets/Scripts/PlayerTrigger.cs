@@ -18,6 +18,7 @@ public class BlackBox : MonoBehaviour
 
     void OnTriggerEnter2D(Collider2D collision)
     {
-        
+        if (collision.tag == "Player") FindObjectOfType<GameManager>().actualPlayerRoom = idstanza;
+        if (collision.GetComponent<AIManager>() != null) FindObjectOfType<GameManager>().actualEnemyRoom = idstanza;
     }
 }

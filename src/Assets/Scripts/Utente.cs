@@ -32,7 +32,7 @@ public class Utente : MonoBehaviour
     void Update()
     {
         soglia = GetComponent<Rigidbody2D>().velocity.magnitude;
-        StartCoroutine("walking");
+        if (canMove) StartCoroutine("walking");
         if (canMove)
         {
             handleMovement();
