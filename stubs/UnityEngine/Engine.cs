@@ -30,7 +30,7 @@ namespace UnityEngine
             (down, pressed) = (pressed, new HashSet<KeyCode>());
             var all = Live().SelectMany(g => g.components).OfType<MonoBehaviour>().ToList();
             foreach (var b in all.Where(b => !b.started && b.gameObject.Active)) { b.started = true; Call(b, "Start"); }
-            foreach (var b in all) Call(b, "Update");
+            foreach (var b in all.Where(b => b.started)) Call(b, "Update");
             foreach (var r in routines.ToList())
                 if (r.owner.gameObject.destroyed || (r.frame < Time.frameCount && Time.time >= r.due - 1e-4f && !Step(r))) routines.Remove(r);
             Physics();
