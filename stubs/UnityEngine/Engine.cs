@@ -43,13 +43,10 @@ namespace UnityEngine
 
         internal static IEnumerable<GameObject> Live() => objects.Where(g => g.Active).ToList();
 
-        internal static MethodInfo Method(Type type, string name) =>
-            type.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-
         // As Unity does, an exception in a script is printed and the game goes on.
         internal static object Call(MonoBehaviour b, string name, object arg = null)
         {
-            var m = Method(b.GetType(), name);
+            var m = b.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             if (m == null || !b.gameObject.Active) return null;
             try { return m.Invoke(b, m.GetParameters().Length == 0 ? null : new[] { arg }); }
             catch (TargetInvocationException e) { Console.WriteLine(e.InnerException); return null; }
@@ -72,11 +69,13 @@ namespace UnityEngine
 
         static void Physics()
         {
-            var colliders = Live().Select(g => g.GetComponent<Collider2D>()).Where(c => c != null).ToList();
-            foreach (var rb in Live().Select(g => g.GetComponent<Rigidbody2D>()).Where(rb => rb != null))
+            var live = Live();
+            var colliders = live.Select(g => g.GetComponent<Collider2D>()).Where(c => c != null).ToList();
+            foreach (var rb in live.Select(g => g.GetComponent<Rigidbody2D>()).Where(rb => rb != null))
             {
                 var c = rb.GetComponent<Collider2D>();
-                var walls = colliders.Where(o => c != null && !c.isTrigger && o != c && !o.isTrigger && !c.Near(o, 0)).ToList();
+                bool solid = c != null && !c.isTrigger;
+                var walls = colliders.Where(o => solid && o != c && !o.isTrigger && !c.Near(o, 0)).ToList();
                 var from = rb.transform.position;
                 rb.transform.position += (Vector3)(rb.velocity * Time.deltaTime);
                 if (walls.Any(o => c.Near(o, 0))) { rb.transform.position = from; rb.velocity = Vector2.zero; }
