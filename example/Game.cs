@@ -101,7 +101,7 @@ public static class Game
         var g = Make(name, 0, y);
         Box(g, true).size = new Vector2(30, 2);
         g.AddComponent<Room>().RoomName = music;
-        g.AddComponent<BlackBox>().idstanza = id;
+        g.AddComponent<PlayerTrigger>().idstanza = id;
     }
 
     // Scene 1, the level: the ground floor at y 0, the first floor at y 5.

@@ -238,10 +238,11 @@ public class GameTests
         Possess("Elettricista");
         Engine.axis = 1;
         Assert.True(Until(() => below.GetBool("isClosed")));
+        Object.FindObjectOfType<Ascensore>().Use(Find("Direttore"));
         Assert.True(above.GetBool("isClosed") && Playing("AscensoreChiudi") && !Playing("AscensoreApri"));
         Assert.Equal("PostDefault", sprite.sortingLayerName);
         Wait(3.1f);
-        Assert.Equal(5, Y("Elettricista"));
+        Assert.True(Y("Elettricista") == 5 && Y("Direttore") == 0);
         Assert.True(Playing("AscensoreApri") && !above.GetBool("isClosed"));
         Wait(3);
         Assert.Equal("PreDefault", sprite.sortingLayerName);
@@ -263,6 +264,9 @@ public class GameTests
         Assert.True(x == X("Elettricista") && Find("Quadro") != null);
         Wait(1);
         Assert.True(Find("Quadro") == null && !anim.GetBool("isRiparating") && X("Elettricista") > x);
+        Find("Porta").tag = "Riparabile";
+        Engine.axis = -1;
+        Assert.True(Until(() => Find("Porta") == null));
     }
 
     [Fact]

@@ -7,6 +7,7 @@ public class Ascensore : MonoBehaviour
     public GameObject sopra;
     public GameObject sotto;
     bool isUp;
+    bool inUse;
     
 
     void Start()
@@ -18,6 +19,8 @@ public class Ascensore : MonoBehaviour
 
     public void Use(GameObject target)
     {
+        if (inUse) return;
+        inUse = true;
         target.GetComponent<Utente>().StopWalk();
         target.GetComponentInChildren<Animator>().SetBool("isWalking", false);
         sotto.GetComponent<AscensoreTrigger>().LayerUp();
@@ -51,6 +54,7 @@ public class Ascensore : MonoBehaviour
         sotto.GetComponent<AscensoreTrigger>().LayerDown();
         sopra.GetComponent<AscensoreTrigger>().LayerDown();
         isUp = !isUp;
+        inUse = false;
         target.GetComponent<Utente>().canMove = true;
     }
 }

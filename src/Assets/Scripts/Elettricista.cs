@@ -36,5 +36,6 @@ public class Elettricista : MonoBehaviour
         GetComponent<Utente>().canMove = true;
         Destroy(guasto);
         GetComponentInChildren<Animator>().SetBool("isRiparating", false);
+        isWorking = false;
     }
 }

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class BlackBox : MonoBehaviour
+public class PlayerTrigger : MonoBehaviour
 {
     public int idstanza;
 

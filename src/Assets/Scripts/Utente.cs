@@ -110,7 +110,8 @@ public class Utente : MonoBehaviour
     {
         if (GetComponent<Rigidbody2D>().velocity.magnitude != 0)           
         {
-            GameObject.Find("Passi").GetComponent<AudioSource>().Play();
+            if (!GameObject.Find("Passi").GetComponent<AudioSource>().isPlaying)
+                GameObject.Find("Passi").GetComponent<AudioSource>().Play();
             yield return new WaitForSeconds(0.05f);
         }
         else
