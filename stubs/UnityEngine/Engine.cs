@@ -129,7 +129,6 @@ namespace UnityEngine
             Engine.objects.Add(this);
         }
 
-        public GameObject gameObject => this;
         public bool activeSelf { get; private set; } = true;
         internal bool Active => !destroyed && activeSelf && (transform.parent == null || transform.parent.gameObject.Active);
         public void SetActive(bool value) => activeSelf = value;

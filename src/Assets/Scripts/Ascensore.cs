@@ -29,7 +29,7 @@ public class Ascensore : MonoBehaviour
     }
     IEnumerator _use(GameObject target)
     {
-        Debug.Log(target.gameObject.name);
+        Debug.Log(target.name);
         target.GetComponent<Utente>().canMove = false;
         if (isUp)
         {
