@@ -16,7 +16,7 @@ public class AIManager : MonoBehaviour
     public float minDistance;
 
     public int index;
-    bool mutex = true;
+    bool canWalk = true;
     DIRECTION direction = DIRECTION.LEFT;
     Vector3 sx;
     Vector3 dx;
@@ -49,7 +49,7 @@ public class AIManager : MonoBehaviour
         }
 
 
-        if (mutex && !FindObjectOfType<GameManager>().pause)
+        if (canWalk && !FindObjectOfType<GameManager>().pause)
         {
             float position = Mathf.Lerp(transform.position.x, direction == DIRECTION.LEFT ? sx.x : dx.x, speedMovement);
             transform.position = new Vector3(position, transform.position.y, transform.position.z);
@@ -70,9 +70,9 @@ public class AIManager : MonoBehaviour
        
         while (true)
         {
-            mutex = true;
+            canWalk = true;
             yield return new WaitForSeconds(time);
-            mutex = false;
+            canWalk = false;
             if (!FindObjectOfType<GameManager>().pause)
             {
                 transform.position = points[index].transform.position;

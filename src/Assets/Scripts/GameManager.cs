@@ -20,7 +20,7 @@ public class GameManager : MonoBehaviour
     public GameObject tipsText;
     bool showing;
 
-    //blackbox
+    //PlayerTrigger
     public int actualEnemyRoom;
     public int actualPlayerRoom;
 
@@ -143,11 +143,11 @@ public class GameManager : MonoBehaviour
         AIManager demone = FindObjectOfType<AIManager>();
         demone.points = firstStep;
         demone.index = 0;
-        float oldvar = demone.time;
+        float oldTime = demone.time;
         demone.time = 1f;
         yield return new WaitForSeconds(1.5f);
        
-        demone.time = oldvar;
+        demone.time = oldTime;
 
     }
 
