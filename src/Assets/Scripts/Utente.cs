@@ -110,8 +110,9 @@ public class Utente : MonoBehaviour
     {
         if (GetComponent<Rigidbody2D>().velocity.magnitude != 0)           
         {
-            if (!GameObject.Find("Passi").GetComponent<AudioSource>().isPlaying)
-                GameObject.Find("Passi").GetComponent<AudioSource>().Play();
+            AudioSource passi = GameObject.Find("Passi").GetComponent<AudioSource>();
+            if (!passi.isPlaying)
+                passi.Play();
             yield return new WaitForSeconds(0.05f);
         }
         else
